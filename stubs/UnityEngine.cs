@@ -13,7 +13,7 @@ public record struct Vector3(float x, float y, float z)
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 }
 
-// No parents, and the script turns about one axis only, so World and Self come to the same.
+// No parents and one axis of turn, so World and Self are the same.
 public class Transform
 {
     public Vector3 position;

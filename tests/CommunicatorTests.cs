@@ -4,8 +4,8 @@ using System.Reflection;
 using System.Threading;
 using Xunit;
 
-// The ports are fixed and the receive thread never ends: one started Communicator serves every test.
-public class StartedRover
+// The ports are fixed: one started Communicator serves every test; destroying it frees 8889 and ends its thread.
+public class StartedRover : System.IDisposable
 {
     public readonly Communicator script = new Communicator();
     public readonly UdpClient peer = new UdpClient(8888);
@@ -27,6 +27,12 @@ public class StartedRover
     {
         Call("Update");
         frames++;
+    }
+
+    public void Dispose()
+    {
+        Call("OnDestroy");
+        new UdpClient(script8889).Dispose();
     }
 }
 

@@ -83,6 +83,11 @@ public class Communicator : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        client?.Close();
+    }
+
     public void CommunicatorThread()
     {
         byte[] message = new byte[100];
@@ -101,7 +106,18 @@ public class Communicator : MonoBehaviour
         {
             EndPoint remotepoint = new IPEndPoint(IPAddress.Any, 0);
             byte[] data = new byte[1024];
-            client.ReceiveFrom(data, ref remotepoint);
+            try
+            {
+                client.ReceiveFrom(data, ref remotepoint);
+            }
+            catch (SocketException e) when (e.SocketErrorCode == SocketError.ConnectionReset)
+            {
+                continue;
+            }
+            catch (Exception e) when (e is ObjectDisposedException or SocketException { SocketErrorCode: SocketError.Interrupted })
+            {
+                return;
+            }
 
             if (data[0] == 0x43)
             {
