@@ -1,4 +1,4 @@
-// Does Unity's part: creates the script, calls Start once and Update every frame, about 60 a second, until Ctrl+C.
+// Does Unity's part: creates the script, calls Start once and Update every frame, about 60 a second.
 using System;
 using System.Reflection;
 using System.Threading;
