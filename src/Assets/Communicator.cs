@@ -33,7 +33,7 @@ public class Communicator : MonoBehaviour
         networkThread.Start();
     }
 
-    private string s = "Stop";
+    private string receivedAction = "Stop";
 
     private static object locker = new object();
 
@@ -44,7 +44,7 @@ public class Communicator : MonoBehaviour
     {
         lock (locker)
         {
-            action = s;
+            action = receivedAction;
         }
 
         if (action == "MoveUp")
@@ -127,7 +127,7 @@ public class Communicator : MonoBehaviour
                     Debug.Log("cmd_id 1");
                     lock (locker)
                     {
-                        s = "Roate";
+                        receivedAction = "Roate";
                     }
                  
                 }
